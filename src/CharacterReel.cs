@@ -20,7 +20,7 @@ public class CharacterReel : MonoBehaviour {
 	void Update () {
 
         //only play animation while on the menu, stop if we're viewing the content
-        if(mainMenuNavigation.menuState != scriptMainMenuNavigation.menuStates.menu){
+        if(mainMenuNavigation.menuState != scriptMainMenuNavigation.MENU_STATE.TITLE){
             return;
         }
 

@@ -625,10 +625,11 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
 			print ("progress of download: " + DownloadManager.Instance.ProgressOfBundles(bundlesToProgress));
             yield return null;
         }
-		// Only the first story's bundle decides whether to go on. When it has no WWW, the
-		// coroutine ends here. The window and sleep timeout are then left as they are.
+		// Only the first story's bundle decides whether to go on. When it has no WWW, the DLC
+		// error notice takes over the window, and its okay closes it.
 		if (DownloadManager.Instance.GetWWW(story1URL) == null)
 		{
+			gamestate.Instance.DisplayDLCErrorMessage();
 			yield break;
 		} 
 
