@@ -81,7 +81,7 @@ public static class Host
 			case "rate": MobileNativeRateUs.Answer((MNDialogResult)Enum.Parse(typeof(MNDialogResult), name.ToUpperInvariant())); Engine.Step(); break;
 			case "platform": Engine.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), name); break;
 			case "paint": Find("EventSystem").GetComponent<UIEvents>().Paint(); break;
-			case "show": Console.Write(Show(name)); break;
+			case "show": Console.Write(Show(name == null ? null : line.Trim().Substring(5))); break;
 			default: throw new ArgumentException("unknown command " + a[0]);
 		}
 	}
@@ -90,8 +90,9 @@ public static class Host
 	public static string Show(string name)
 	{
 		StringBuilder sb = new StringBuilder();
-		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Transform>().Length > 0 ? All() : new GameObject[0])
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 		{
+			GameObject go = t.gameObject;
 			if (name != null && !Path(go).Contains(name)) continue;
 			StringBuilder parts = new StringBuilder();
 			TextMeshPro t1 = go.GetComponent<TextMeshPro>();
@@ -107,15 +108,12 @@ public static class Host
 			if (image != null && image.fillAmount > 0) parts.Append(" fill=" + image.fillAmount.ToString("F2", CultureInfo.InvariantCulture));
 			if (group != null) parts.Append(" alpha=" + group.alpha.ToString("F2", CultureInfo.InvariantCulture));
 			if (camera != null) parts.Append(camera.enabled ? " camera" : " camera(off)");
+			if (go.transform.localScale != Vector3.one) parts.Append(" scale=" + go.transform.localScale);
+			if (go.transform.localRotation.eulerAngles != Vector3.zero) parts.Append(" rotation=" + go.transform.localRotation.eulerAngles);
 			if (parts.Length > 0 || name != null)
 				sb.AppendLine(Path(go) + parts + " pos=" + go.transform.position);
 		}
 		return sb.ToString();
-	}
-
-	static GameObject[] All()
-	{
-		return Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.gameObject);
 	}
 
 	static string Path(GameObject go)

@@ -212,7 +212,11 @@ public static class MainScene
 	static GameObject PaintPrefab()
 	{
 		GameObject root = Engine.NewPrefab("PaintPrefab");
-		Make("PaintCamera", root.transform).AddComponent<Camera>();
+		root.transform.position = new Vector3(5.7f, 0, 0);
+		GameObject paintCamera = Make("PaintCamera", root.transform);
+		paintCamera.transform.localPosition = new Vector3(0, 0, -10);
+		paintCamera.tag = "MainCamera";
+		paintCamera.AddComponent<Camera>();
 		GameObject kit = Make("PaintKit", root.transform);
 		GameObject pictures = Make("Pictures", kit.transform);
 		for (int i = 1; i <= 3; i++) Make("Picture" + i, pictures.transform, 0, 0, i == 1);

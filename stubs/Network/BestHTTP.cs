@@ -54,7 +54,8 @@ namespace BestHTTP
 			if (proxy == null)
 				Finish(HTTPRequestStates.Error, null, new Exception("No proxy set: requests only go to the local server stand-in"));
 			else
-				Task.Run(() => Fetch(proxy));
+				// The local server answers at once; waiting here keeps the callback on the next frame.
+				Task.Run(() => Fetch(proxy)).Wait();
 			return this;
 		}
 

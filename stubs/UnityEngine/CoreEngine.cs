@@ -381,7 +381,7 @@ namespace UnityEngine
 		{
 			for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (f.IsPublic ? !f.IsNotSerialized : f.IsDefined(typeof(SerializeField), false))
+					if ((f.IsPublic ? !f.IsNotSerialized : f.IsDefined(typeof(SerializeField), false)) && !(f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1))
 						f.SetValue(to, CopyValue(f.GetValue(from), map));
 		}
 
@@ -459,7 +459,11 @@ namespace UnityEngine
 		public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
 		public static void LogWarning(object message) { Engine.Print("Warning: " + message); }
 		public static void LogError(object message) { Engine.Print("Error: " + message); }
-		public static void LogException(Exception e) { Engine.Print("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+		public static void LogException(Exception e)
+		{
+			string trace = e.StackTrace == null ? "" : e.StackTrace.Split('\n')[0].Trim();
+			Engine.Print("Exception: " + e.GetType().Name + ": " + e.Message + " " + trace);
+		}
 	}
 
 	/// Kept as a JSON file in the data folder.
