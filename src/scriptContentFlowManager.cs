@@ -172,7 +172,7 @@ public class scriptContentFlowManager : MonoBehaviour
 		
 		dialogueJSON							= JSON.Parse(currentVolumeDialogueDB.ToString());
 		
-		narrativeText.text						= narrativeJSON[  "S" + gamestate.Instance.volumeNumber + "P" + pageNumber  ][ GetAbreviatedLocal() ].ToString();
+		narrativeText.text						= narrativeJSON[  "S" + gamestate.Instance.storyNumber + "P" + pageNumber  ][ GetAbreviatedLocal() ].ToString();
 		
 		// SimpleJSON's ToString() returns the value wrapped in double quotes, so the first and
 		// last characters are cut off. A missing key yields a string shorter than two characters
@@ -231,9 +231,8 @@ public class scriptContentFlowManager : MonoBehaviour
 		{
 			print("Loading new page!");
 			
-			// The narrative key is built from the story number here but from the volume number in
-			// LoadVolume. For page 3 of story 2 this reads "S2P3", then the language column such
-			// as "EN".
+			// The narrative key is built from the story number, as in LoadVolume. For page 3 of
+			// story 2 this reads "S2P3", then the language column such as "EN".
 			narrativeText.text					= narrativeJSON[  "S" + gamestate.Instance.storyNumber + "P" + pageNumber  ][ GetAbreviatedLocal() ].ToString();
 			
 			// This strips the surrounding quotes that ToString() adds, as in LoadVolume.

@@ -12,8 +12,6 @@ public class DownloadManager
 {
 	/// <summary>E.g. "http://127.0.0.1:PORT/bundles/", set by the host; only a loopback host is fetched.</summary>
 	public static string serverUrl;
-	/// <summary>Raised once (on the frame loop) when a bundle fails: bundle name, error.</summary>
-	public static event Action<string, string> BundleFailed;
 
 	static DownloadManager instance;
 	static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(10) };
@@ -52,7 +50,6 @@ public class DownloadManager
 		if (instance != null) Engine.Ticking -= instance.Tick;
 		instance = null;
 		serverUrl = null;
-		BundleFailed = null;
 	}
 
 	internal static string CacheRoot { get { return Engine.dataPath == null ? null : Path.Combine(Engine.dataPath, "BundleCache"); } }
@@ -173,7 +170,5 @@ public class DownloadManager
 	{
 		job.error = error;
 		Debug.Log("DownloadManager: " + job.url + " failed: " + error);
-		Action<string, string> failed = BundleFailed;
-		if (failed != null) Engine.Safe(() => failed(job.url, error));
 	}
 }
