@@ -148,7 +148,7 @@ public class scriptStickerManipulate : MonoBehaviour
 				contentFlowManager.bsActiveStickerCount++;
 				// Each new sticker takes the next sorting order, so the most recent is drawn on
 				// top.
-				thisSprite.SortingOrder = contentFlowManager.bsActiveStickerCount;
+				tempBSSticker.GetComponent<tk2dSprite>().SortingOrder = contentFlowManager.bsActiveStickerCount;
 			}
 
 			// A touched sticker not already on top is brought to the top after the others are
