@@ -626,7 +626,8 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
             yield return null;
         }
 		// Only the first story's bundle decides whether to go on. When it has no WWW, the DLC
-		// error notice takes over the window, and its okay closes it.
+		// error notice takes over the window, and its okay closes it. The sleep timeout is left
+		// as it is.
 		if (DownloadManager.Instance.GetWWW(story1URL) == null)
 		{
 			gamestate.Instance.DisplayDLCErrorMessage();
