@@ -21,8 +21,6 @@ public class tk2dCameraSettings
 public class tk2dCamera : MonoBehaviour
 {
 	[SerializeField] float zoomFactor = 1f;
-	/// <summary>Used when no Camera sits on the same object.</summary>
-	[SerializeField] float orthographicSize = 1f;
 
 	public float ZoomFactor
 	{
@@ -32,11 +30,7 @@ public class tk2dCamera : MonoBehaviour
 
 	public tk2dCameraSettings CameraSettings
 	{
-		get
-		{
-			Camera cam = GetComponent<Camera>();
-			return new tk2dCameraSettings { orthographicSize = cam != null ? cam.orthographicSize : orthographicSize };
-		}
+		get { return new tk2dCameraSettings { orthographicSize = GetComponent<Camera>().orthographicSize }; }
 	}
 }
 
@@ -46,11 +40,6 @@ public class tk2dSprite : MonoBehaviour
 	public int spriteId;
 	public Color color = new Color(1f, 1f, 1f, 1f);
 
-	void Awake()
-	{
-		MeshRendererBeside();
-	}
-
 	public void SetSprite(int newSpriteId)
 	{
 		spriteId = newSpriteId;
@@ -58,15 +47,7 @@ public class tk2dSprite : MonoBehaviour
 
 	public int SortingOrder
 	{
-		get { return MeshRendererBeside().sortingOrder; }
-		set { MeshRendererBeside().sortingOrder = value; }
-	}
-
-	MeshRenderer MeshRendererBeside()
-	{
-		MeshRenderer r = GetComponent<MeshRenderer>();
-		if (r == null)
-			r = gameObject.AddComponent<MeshRenderer>();
-		return r;
+		get { return GetComponent<MeshRenderer>().sortingOrder; }
+		set { GetComponent<MeshRenderer>().sortingOrder = value; }
 	}
 }

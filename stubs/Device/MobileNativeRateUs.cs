@@ -48,12 +48,6 @@ public class MobileNativeRateUs
 		Debug.Log("Rate pop-up: " + title + " | " + message + " | [" + yes + "] [" + later + "] [" + no + "]");
 	}
 
-	/// <summary>True while a pop-up waits for its answer.</summary>
-	public static bool Showing
-	{
-		get { return onScreen != null; }
-	}
-
 	/// <summary>The player's answer (host input): closes the pop-up on screen and reports it.</summary>
 	public static void Answer(MNDialogResult result)
 	{

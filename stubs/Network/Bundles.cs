@@ -55,13 +55,7 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		public AssetBundle assetBundle { get; private set; }
-		public string error { get; private set; }
-
-		internal WWW(AssetBundle bundle, string error)
-		{
-			assetBundle = bundle;
-			this.error = error;
-		}
+		internal WWW(AssetBundle bundle) { assetBundle = bundle; }
 
 		public void Dispose() { assetBundle = null; }
 	}

@@ -162,7 +162,7 @@ public class DownloadManager
 
 	void Done(Job job, string dir, string how)
 	{
-		job.www = new WWW(new AssetBundle(job.url, dir), null);
+		job.www = new WWW(new AssetBundle(job.url, dir));
 		Debug.Log("DownloadManager: " + job.url + " " + how);
 	}
 

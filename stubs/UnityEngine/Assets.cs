@@ -18,8 +18,7 @@ namespace UnityEngine
 
 	public class Texture2D : Object
 	{
-		public int width, height;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Sprite : Object
@@ -27,16 +26,12 @@ namespace UnityEngine
 		public Sprite(string name) { this.name = name; }
 	}
 
-	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
-
 	public class AudioClip : Object
 	{
 		public AudioClip(string name, float length) { this.name = name; this.length = length; }
 		/// Seconds of audio (0 for the blank files).
 		public float length { get; private set; }
-		public AudioDataLoadState loadState { get; private set; } = AudioDataLoadState.Loaded;
-		public bool UnloadAudioData() { loadState = AudioDataLoadState.Unloaded; return true; }
-		public bool LoadAudioData() { loadState = AudioDataLoadState.Loaded; return true; }
+		public bool UnloadAudioData() { return true; }
 	}
 
 	public static class Resources
@@ -61,29 +56,26 @@ namespace UnityEngine
 			}
 			foreach (string ext in extensions)
 			{
-				string file = Path.Combine(Engine.ResourcesFolder, path + ext), key = file + (type == typeof(Texture2D) ? "|texture" : "");
+				string file = Path.Combine(Engine.ResourcesFolder, path + ext);
 				Object asset;
-				if (!cache.TryGetValue(key, out asset) || asset == null)
+				if (!cache.TryGetValue(file, out asset) || asset == null)
 				{
 					if (!File.Exists(file)) continue;
-					cache[key] = asset = AssetFromFile(file, type);
+					cache[file] = asset = AssetFromFile(file);
 				}
 				if (type.IsInstanceOfType(asset)) return asset;
 			}
 			return null;
 		}
 
-		/// Makes the asset a file holds (also used for bundle files); the type asks for a Texture2D from a .png.
-		public static Object AssetFromFile(string file, Type type = null)
+		/// Makes the asset a file holds (also used for bundle files).
+		public static Object AssetFromFile(string file)
 		{
 			Object asset;
 			switch (Path.GetExtension(file).ToLowerInvariant())
 			{
 				case ".json": case ".txt": case ".csv": asset = new TextAsset(File.ReadAllText(file)); break;
-				case ".png":
-					if (type == typeof(Texture2D)) asset = new Texture2D(0, 0);
-					else asset = new Sprite("");
-					break;
+				case ".png": asset = new Sprite(""); break;
 				case ".wav": asset = new AudioClip("", WavLength(file)); break;
 				default: return null;
 			}

@@ -8,33 +8,26 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
-		bool playing, paused;
+		bool playing;
 		float remaining;
 
-		public bool isPlaying { get { return playing && !paused; } }
+		public bool isPlaying { get { return playing; } }
 
 		public void Play()
 		{
 			if (clip == null) return;
-			clip.LoadAudioData();
-			playing = clip.length > 0f || loop;
-			paused = false;
+			playing = clip.length > 0f;
 			remaining = clip.length;
 			Debug.Log("Audio: " + clip.name + " on " + gameObject.name + " at volume " + volume.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 		}
 
-		public void Stop() { playing = paused = false; }
-		public void Pause() { if (playing) paused = true; }
-		public void UnPause() { paused = false; }
+		public void Stop() { playing = false; }
 
 		void Update()
 		{
-			if (!playing || paused) return;
+			if (!playing) return;
 			remaining -= Time.deltaTime;
-			if (remaining > 0f) return;
-			if (loop && clip != null && clip.length > 0f) remaining += clip.length;
-			else if (!loop) playing = false;
+			if (remaining <= 0f) playing = false;
 		}
 
 		void OnDisable() { Stop(); }

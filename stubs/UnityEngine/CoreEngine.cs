@@ -331,8 +331,6 @@ namespace UnityEngine
 			invokes.Add(new KeyValuePair<float, KeyValuePair<MonoBehaviour, string>>(time + delay, new KeyValuePair<MonoBehaviour, string>(owner, methodName)));
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner) { invokes.RemoveAll(i => i.Value.Key == owner); }
-
 		// ---- Instantiate ----
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent)
@@ -357,7 +355,6 @@ namespace UnityEngine
 			bool rect = source.transform is RectTransform;
 			GameObject copy = rect ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
 			copy.tag = source.tag;
-			copy.layer = source.layer;
 			copy.SetActiveSilently(source.activeSelf);
 			map[source] = copy;
 			map[source.transform] = copy.transform;
@@ -424,7 +421,6 @@ namespace UnityEngine
 	{
 		public const float deltaTime = 1f / 60f;
 		public static float time { get { return Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 
 	public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, A, D, S, W }

@@ -61,7 +61,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		bool active = true;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; internal set; }
 
 		public GameObject() : this("New Game Object") { }
@@ -82,7 +81,6 @@ namespace UnityEngine
 		{
 			get { return active && !isAsset && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
 		internal void SetActiveSilently(bool value) { active = value; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -102,23 +100,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
-		}
-		public T[] GetComponents<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (Component c in components) if (c is T) list.Add((T)(object)c);
-			return list.ToArray();
-		}
-		public T GetComponentInChildren<T>()
-		{
-			T mine = GetComponent<T>();
-			if (mine != null) return mine;
-			foreach (Transform child in transform)
-			{
-				T found = child.gameObject.GetComponentInChildren<T>();
-				if (found != null) return found;
-			}
-			return default(T);
 		}
 
 		public void SetActive(bool value)
@@ -154,8 +135,6 @@ namespace UnityEngine
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -175,7 +154,6 @@ namespace UnityEngine
 				}
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -189,10 +167,7 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Engine.CancelInvokes(this); }
 	}
 
 	public class Transform : Component, IEnumerable
