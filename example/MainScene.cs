@@ -184,6 +184,7 @@ public static class MainScene
 			{
 				GameObject cell = Make("R" + r + "C" + c, root.transform, (c - 3) * 1.1f, (3 - r) * 1.1f);
 				Sprite(cell, null, 1, 1);
+				if (r == 3 && c == 3) continue;
 				TileEvent tile = cell.AddComponent<TileEvent>();
 				tile.bingoBehavior = bingo;
 				tile.selectedGO = Make("Selected", cell.transform);

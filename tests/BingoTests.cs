@@ -28,7 +28,6 @@ public class BingoTests
 			foreach (TileEvent tile in Object.FindObjectsOfType<TileEvent>())
 			{
 				Sprite sprite = tile.GetComponent<SpriteRenderer>().sprite;
-				if (tile.name == "R3C3") { Assert.Null(sprite); continue; }
 				dealt.Add(sprite.name);
 				Assert.Equal(LocalizationManager.GetTermTranslation(sprite.name), tile.label.text);
 			}
@@ -84,6 +83,9 @@ public class BingoTests
 		{
 			Random.InitState(7);
 			BingoBehavior bingo = Start(game);
+			game.Do("tap R3C3", "tap R3C3", "wait 0.6");
+			Assert.Empty(Cheerios());
+			Assert.False(game.Logged("Exception"));
 			Line(game, bingo, "R3C1 R3C2 R3C3 R3C4 R3C5");
 			Line(game, bingo, "R1C2 R2C2 R3C2 R4C2 R5C2");
 			Line(game, bingo, "R1C1 R2C2 R3C3 R4C4 R5C5");
