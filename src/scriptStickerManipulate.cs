@@ -197,16 +197,15 @@ public class scriptStickerManipulate : MonoBehaviour
     {
 		if(gesture.pickedObject == this.gameObject && gamestate.Instance.selectedMode == "BuildAScene" && !contentFlowManager.pulldownMenu.isPulldownOpen)
         {
-			// Scale changes by the pinch delta times frame time and is applied only while the
-			// result stays strictly between 0.25 and 1.5; a step that would leave this range is
-			// dropped rather than clamped.
-			float pinchResult = myParent.transform.localScale.x + (gesture.deltaPinch * Time.deltaTime);
+			// Size (x without its flip sign) changes by the pinch delta times frame time and is
+			// applied only while the result stays strictly between 0.25 and 1.5; a step that would
+			// leave this range is dropped rather than clamped.
+			float pinchResult = Mathf.Abs(myParent.transform.localScale.x) + (gesture.deltaPinch * Time.deltaTime);
 
 			if (pinchResult > 0.25f && pinchResult < 1.5f)
 			{
-				// Growth follows x, but y gets the same delta, so a flipped sticker with negative
-				// x would fail the range check.
-				myParent.transform.localScale = new Vector3((myParent.transform.localScale.x + gesture.deltaPinch * Time.deltaTime), (myParent.transform.localScale.y + gesture.deltaPinch * Time.deltaTime), 1);
+				// Both axes take the new size; x keeps its flip sign.
+				myParent.transform.localScale = new Vector3(Mathf.Sign(myParent.transform.localScale.x) * pinchResult, pinchResult, 1);
 			}
 			
         }

@@ -54,6 +54,9 @@ public class BuildASceneTests
 			game.Do("twist " + sheep + " 45", "doubletap " + sheep);
 			Assert.Equal(45f, s.localRotation.eulerAngles.z, 2);
 			Assert.Equal(-0.5f, s.localScale.x, 3);
+			game.Do("pinch " + sheep + " 15", "pinch " + sheep + " 90");
+			Assert.Equal(-0.75f, s.localScale.x, 3);
+			Assert.Equal(0.75f, s.localScale.y, 3);
 			game.Do("hover Trashcan on", "drag StickerStage/BSCowSticker(Clone)/BSCow 1 1", "wait 0.1", "hover Trashcan off", "drag " + sheep + " 1 1", "wait 0.1");
 			Assert.Null(T("BSCowSticker(Clone)"));
 			Assert.NotNull(T("BSSheepSticker(Clone)"));
