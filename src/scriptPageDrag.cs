@@ -181,31 +181,18 @@ public partial class scriptPageDrag : MonoBehaviour {
 			}
 		}
 
-		// The clamp runs only on the first and last page, holding the snap between 0 and the final
-		// page position.
-		if(flowManager.pageNumber == 1 || flowManager.pageNumber == flowManager.finalPageNumber) // keep page from wrapping
+		// The clamp holds the snap between 0 and the final page position from any page.
+		if(snapPos < 0) // keep page from wrapping
 		{
-			if(snapPos < 0)
-			{
-				snapPos = 0;
-			}
-			else if(snapPos > pageInterval * (flowManager.finalPageNumber-1))
-			{
-				snapPos = pageInterval * (flowManager.finalPageNumber-1);
-			}
+			snapPos = 0;
+		}
+		else if(snapPos > pageInterval * (flowManager.finalPageNumber-1))
+		{
+			snapPos = pageInterval * (flowManager.finalPageNumber-1);
 		}
 
-		// The page number changes by at most one per call, and only when the snap point differs
-		// from the previous one; prevInterval must be updated after this comparison.
-		if(snapPos > prevInterval)
-		{
-			flowManager.pageNumber ++;
-		}
-		else if(snapPos < prevInterval)
-		{
-			flowManager.pageNumber --;
-
-		}
+		// The page number follows the snap point, so a drag over several pages loads the one shown.
+		flowManager.pageNumber = Mathf.RoundToInt(snapPos / pageInterval) + 1;
 		prevInterval = snapPos;
 
 		return snapPos;

@@ -95,6 +95,8 @@ public class StoryTests
 				new object[] { "-3 0", 3, 12.4 },
 				new object[] { "-3 0", 4, 18.6 },	// the footer, the final page
 				new object[] { "-5 0", 4, 18.6 },	// flick left on the final page: nothing past it
+				new object[] { "20 0", 1, 0.0 },	// wide swipe back over all pages: held at page 1
+				new object[] { "-9 0", 3, 12.4 },	// wide swipe: two pages on
 			};
 			foreach (object[] step in steps)
 			{
@@ -102,6 +104,9 @@ public class StoryTests
 				Assert.Equal((int)step[1], Flow().pageNumber);
 				Assert.Equal((double)step[2], CameraX(), 2);
 			}
+			Assert.Equal("Sheep naps under the tree.", Narrative());
+			game.Do("drag CameraDrag -9 0", "wait 1");
+			Assert.Equal(18.6, CameraX(), 2);
 		}
 	}
 
