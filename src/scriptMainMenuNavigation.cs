@@ -1057,6 +1057,10 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
         isExitingToMenu = true;
         cameraDrag.SetActive(false);
         scriptPulldownMenu.HideMenu(true);
+        // Leaving the story leaves sticker mode too, so the scroll closes and the next story opens in story mode.
+        contentFlowManager.stickerMode = false;
+        contentFlowManager.storyModeGraphic.SetActive(true);
+        contentFlowManager.stickerModeGraphic.SetActive(false);
         ToggleNarrativeText(false);
         contentFlowManager.trashcan.SetActive(false);
 

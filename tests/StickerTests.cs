@@ -133,14 +133,20 @@ public class StickerTests
 	}
 
 	[Fact]
-	public void StickerModeCannotBeToggledOnTheFooterPage()
+	public void StickerModeCannotBeToggledOnTheFooterPageAndEndsWithTheStory()
 	{
 		using (TestGame game = OpenStoryOne())
 		{
-			game.Do("drag CameraDrag -3 0", "wait 1", "drag CameraDrag -3 0", "wait 1", "drag CameraDrag -3 0", "wait 1");
+			game.Do("click StoryStickerButton", "wait 1.5", "drag CameraDrag -3 0", "wait 1", "drag CameraDrag -3 0", "wait 1", "drag CameraDrag -3 0", "wait 1");
 			Assert.Equal(Flow().finalPageNumber, Flow().pageNumber);
 			game.Do("click StoryStickerButton", "wait 1");
+			Assert.True(Flow().stickerMode);
+			Assert.Null(GameObject.Find("StoryModeGraphic"));
+			game.Do("click ExitButton", "wait 3");
+			Assert.Equal(-100, ((RectTransform)GameObject.Find("NarrativeScroll").transform).anchoredPosition.y, 1);
+			game.Do("tap StoryButton3", "wait 3");
 			Assert.False(Flow().stickerMode);
+			Assert.NotNull(GameObject.Find("StoryModeGraphic"));
 			Assert.Null(GameObject.Find("StickerModeGraphic"));
 		}
 	}
