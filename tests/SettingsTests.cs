@@ -53,10 +53,12 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void LanguageReachesThePickerStoryNamesNarrativeAndSpeech()
+	public void LanguageReachesThePickerStoryNamesNarrativeAndSpeechAndTheNextStart()
 	{
+		string data;
 		using (TestGame game = new TestGame().Ready())
 		{
+			data = game.Data;
 			game.Do("tap SettingsHitbox", "wait 0.5", "click SpanishButton", "click ModalScrim", "wait 0.5", "tap SettingsHitbox", "wait 0.5");
 			Assert.True(game.Get<Toggle>("SpanishToggle").isOn);
 			Assert.False(game.Get<Toggle>("EnglishToggle").isOn);
@@ -66,6 +68,13 @@ public class SettingsTests
 			Assert.Equal("La oveja se despierta en la granja.", game.Get<TextMeshProUGUI>("NarrativeText").text);
 			Assert.Equal("¡Muu!", game.Get<TextMeshProUGUI>("SpeechText").text);
 			Assert.False(game.Logged("nar_v1s1p1"));
+		}
+		using (TestGame game = new TestGame(data: data))
+		{
+			game.Do("wait 7", "tap SettingsHitbox", "wait 0.5");
+			Assert.True(game.Get<Toggle>("SpanishToggle").isOn);
+			game.Do("click ModalScrim", "wait 0.5", "tap StoryModeButton", "wait 1.5", "tap VolumeSelectButton", "wait 1.5");
+			Assert.Equal("La oveja dormilona", game.Get<TextMeshPro>("StoryLabel1").text);
 		}
 	}
 
@@ -77,7 +86,7 @@ public class SettingsTests
 			game.Do("tap SettingsHitbox", "wait 0.5", "click PortugueseButton", "click ModalScrim", "wait 0.5", "tap PlayModeButton", "wait 1.5", "tap BingoButton", "wait 3");
 			Assert.Equal("Portuguese", LocalizationManager.CurrentLanguage);
 			foreach (TileEvent tile in Object.FindObjectsOfType<TileEvent>())
-				if (tile.name != "R3C3") Assert.Equal(LocalizationManager.GetTermTranslation(tile.GetComponent<SpriteRenderer>().sprite.name), tile.label.text);
+				Assert.Equal(LocalizationManager.GetTermTranslation(tile.GetComponent<SpriteRenderer>().sprite.name), tile.label.text);
 			gamestate.Instance.DisplayDLCErrorMessage();
 			game.Do("wait 0.5");
 			Assert.Equal("Não foi possível baixar este volume. Tente mais tarde.", game.Get<TextMeshProUGUI>("DialogText").text);

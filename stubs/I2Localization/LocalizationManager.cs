@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization (plug-in not available here): current language and terms read from Resources/Terms.json.
+// Stand-in for I2 Localization (plug-in not available here): current language, kept in PlayerPrefs between runs, and terms read from Resources/Terms.json.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -8,18 +8,18 @@ namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		static string currentLanguage = "English";
+		static string currentLanguage;
 		static Dictionary<string, Dictionary<string, string>> terms;
 
 		static LocalizationManager()
 		{
-			Engine.Resetting += () => { currentLanguage = "English"; terms = null; };
+			Engine.Resetting += () => { currentLanguage = null; terms = null; };
 		}
 
 		public static string CurrentLanguage
 		{
-			get { return currentLanguage; }
-			set { currentLanguage = value; }
+			get { return currentLanguage ?? (currentLanguage = PlayerPrefs.HasKey("Language") ? PlayerPrefs.GetString("Language") : "English"); }
+			set { currentLanguage = value; PlayerPrefs.SetString("Language", value); }
 		}
 
 		/// <summary>The term in the current language, else in English; null for an unknown term.</summary>
@@ -29,7 +29,7 @@ namespace I2.Loc
 				terms = LoadTerms();
 			if (term == null || !terms.TryGetValue(term, out Dictionary<string, string> row))
 				return null;
-			if (row.TryGetValue(currentLanguage, out string text) && !string.IsNullOrEmpty(text))
+			if (row.TryGetValue(CurrentLanguage, out string text) && !string.IsNullOrEmpty(text))
 				return text;
 			return row.TryGetValue("English", out text) ? text : null;
 		}
