@@ -35,7 +35,6 @@ public partial class scriptPageDrag : MonoBehaviour {
 	public float flickPosThreshold;
 
 	private float pageInterval;
-	private float prevInterval;
 
 
 	private bool selectedUI;
@@ -79,7 +78,6 @@ public partial class scriptPageDrag : MonoBehaviour {
 		
 	public void Initialize()
 	{
-		prevInterval = 0;
 	}
 
 	private void On_DragStart(Gesture gesture)
@@ -193,7 +191,6 @@ public partial class scriptPageDrag : MonoBehaviour {
 
 		// The page number follows the snap point, so a drag over several pages loads the one shown.
 		flowManager.pageNumber = Mathf.RoundToInt(snapPos / pageInterval) + 1;
-		prevInterval = snapPos;
 
 		return snapPos;
 	}
