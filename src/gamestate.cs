@@ -262,7 +262,7 @@ public class gamestate : MonoBehaviour {
 			case BestHTTP.HTTPRequestStates.Finished:
 			if (response.IsSuccess) {
 				Debug.Log("Request Finished Successfully! Data : " + response.DataAsText);
-				withJsonFile = true;
+				withJsonFile = JSON.Parse (response.DataAsText) != null;
 			} else {
 				Debug.LogWarning(string.Format("Request Finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
 					response.StatusCode,
@@ -297,16 +297,15 @@ public class gamestate : MonoBehaviour {
 		if ( withJsonFile ) {
 			configNode = JSON.Parse (response.DataAsText);
 
-			// If parsing fails, the value becomes 0, which blocks the update branch below.
+			// If parsing fails, the value becomes 0, which takes the defaults below.
 			Int32.TryParse(configNode["version"], out configVersion);
-			float.TryParse( configNode["goalProgress"], out goalProgress );
+			float.TryParse( configNode["goalProgress"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out goalProgress );
 
 			ES2.Save( goalProgress, "goalProgress" );
 			Debug.Log ("Saved goal progress");
 
 
-			// prevVersion stays 1, so a remote config of version 1 or lower leaves the sync dialog
-			// open and the menu unfilled.
+			// prevVersion stays 1, so a remote config of version 1 or lower takes the defaults below.
 			if ( prevVersion < configVersion ) {
 
 				Debug.Log ("Response data as text: " + response.DataAsText);
@@ -336,7 +335,8 @@ public class gamestate : MonoBehaviour {
 					StartCoroutine (ShowWelcomeMessage ());
 				}
 			}
-		} else {
+		}
+		if ( !withJsonFile || configVersion <= prevVersion ) {
 
             // The bundled default config is written only when no config was ever saved.
             if (!PlayerPrefs.HasKey("bomConfig"))
@@ -434,7 +434,7 @@ public class gamestate : MonoBehaviour {
 	public int GetNextAvailableVolumeNumber ( int currentVolNum, bool isForward ) {
 		int availableVolume = 0;
 		if ( isForward ) {
-			for ( int j = currentVolNum+1; j <= installedVolumes.Length-1; j++ ) {
+			for ( int j = currentVolNum < installedVolumes.Length-1 ? currentVolNum+1 : 1; j <= installedVolumes.Length-1; j++ ) {
 				if ( installedVolumes [j] ) {
 					availableVolume = j;
 					return availableVolume;
@@ -454,8 +454,8 @@ public class gamestate : MonoBehaviour {
 				}
 				
 				if ( j == 0 ) {
-					// After the decrement, the search goes on from the second-to-last index.
-					j = installedVolumes.Length-1;
+					// After the decrement, the search goes on from the last index.
+					j = installedVolumes.Length;
 				}
 			}
 		}

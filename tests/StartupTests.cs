@@ -81,6 +81,24 @@ public class StartupTests
 	}
 
 	[Fact]
+	public void AConfigOfVersionOneClosesTheCheckAndTakesTheBundledDefault()
+	{
+		string config = System.IO.Path.Combine(Engine.ServerContentFolder, "appcom", "bomtouch2x", "bomConfig.json");
+		string served = System.IO.File.ReadAllText(config);
+		try
+		{
+			System.IO.File.WriteAllText(config, served.Replace("\"version\": 2", "\"version\": 1"));
+			using (TestGame game = new TestGame())
+			{
+				game.Do("wait 4");
+				Assert.Equal(new[] { "Farm Friends" }, ScrollLabels());
+				Assert.StartsWith("Welcome!", game.Get<SyncCanvas>("SyncCanvas").dialogText.text);
+			}
+		}
+		finally { System.IO.File.WriteAllText(config, served); }
+	}
+
+	[Fact]
 	public void RatePopUpAsksFromTheFourthStartUntilRated()
 	{
 		string data = null;
