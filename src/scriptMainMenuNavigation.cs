@@ -625,12 +625,12 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
 			print ("progress of download: " + DownloadManager.Instance.ProgressOfBundles(bundlesToProgress));
             yield return null;
         }
-		// Only the first story's bundle decides whether to go on. When it has no WWW, the DLC
-		// error notice takes over the window, and its okay closes it. The sleep timeout is left
-		// as it is.
-		if (DownloadManager.Instance.GetWWW(story1URL) == null)
+		// The first story's bundle and the manager decide whether to go on. When either has no
+		// WWW, the DLC error notice takes over the window, and its okay closes it.
+		if (DownloadManager.Instance.GetWWW(story1URL) == null || DownloadManager.Instance.GetWWW(managerURL) == null)
 		{
 			gamestate.Instance.DisplayDLCErrorMessage();
+			Screen.sleepTimeout = -2;
 			yield break;
 		} 
 
@@ -928,9 +928,10 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
             case MENU_STATE.SUPPORT_US:
             menuState = MENU_STATE.TITLE;
             // The support screen is destroyed only after the camera has left it. It is
-            // instantiated anew each time it opens.
+            // instantiated anew each time it opens, so the one being left is kept here.
+            GameObject supportScreenLeft = supportScreenReference;
             backTweener = storyCamera.DOMoveY( titlePos.y, menuTweenDuration).SetEase(easeType).OnComplete(()=>{
-                Destroy(supportScreenReference);
+                Destroy(supportScreenLeft);
             });
             break;
             case MENU_STATE.PARENTS_SECTION:

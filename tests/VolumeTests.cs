@@ -97,6 +97,25 @@ public class VolumeTests
 	}
 
 	[Fact]
+	public void AVolumeWhoseManagerFailsToDownloadInformsAndLetsTheScreenSleepAgain()
+	{
+		string manager = System.IO.Path.Combine(Engine.ServerContentFolder, "bundles", "V2Manager.assetBundle");
+		System.IO.Directory.Move(manager, manager + ".gone");
+		try
+		{
+			using (TestGame game = new TestGame().Ready())
+			{
+				AskForVolume(game, 2);
+				game.Do("click ConfirmButton", "wait 3");
+				Assert.Equal("This volume could not be downloaded. Try again later.", game.Get<SyncCanvas>("SyncCanvas").dialogText.text);
+				Assert.Equal(-2, Screen.sleepTimeout);
+				Assert.False(gamestate.Instance.installedVolumes[2]);
+			}
+		}
+		finally { System.IO.Directory.Move(manager + ".gone", manager); }
+	}
+
+	[Fact]
 	public void CachedVolumeTwoOpensWithoutThePromptAfterARestartAndReadsFromItsBundles()
 	{
 		string data;
