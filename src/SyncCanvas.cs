@@ -59,6 +59,9 @@ public class SyncCanvas : MonoBehaviour
 	{
 		if ( open )
 		{
+			// A close still fading is finished first, so its callbacks can't close this dialog.
+			DOTween.Kill(this, true);
+			DOTween.Kill(syncWindow.transform, true);
 			gamestate.Instance.modalOpen = true;
 			sheepAnimation.SetActive(true);
 
@@ -75,8 +78,8 @@ public class SyncCanvas : MonoBehaviour
 			// Buttons are set up after the object is activated and before the fade starts, so they
 			// show at the same time as the text.
 			SetupButtons(buttonType, callback1, callback2);
-			DOTween.To (() => scrim.alpha, x => scrim.alpha = x, 1f, syncFadeDuration);
-			DOTween.To (() => syncWindow.alpha, x => syncWindow.alpha = x, 1f, syncFadeDuration);
+			DOTween.To (() => scrim.alpha, x => scrim.alpha = x, 1f, syncFadeDuration).SetTarget(this);
+			DOTween.To (() => syncWindow.alpha, x => syncWindow.alpha = x, 1f, syncFadeDuration).SetTarget(this);
 			syncWindow.transform.DOScale (new Vector3 (1, 1, 1), syncScaleDuration).SetEase (Ease.OutBack).SetDelay (syncStartDelay);
 		}
 		else
@@ -90,11 +93,11 @@ public class SyncCanvas : MonoBehaviour
 					progressBar.gameObject.SetActive( false );
 				}
 			});
-			DOTween.To (() => syncWindow.alpha, x => syncWindow.alpha = x, 0f, syncFadeDuration);
+			DOTween.To (() => syncWindow.alpha, x => syncWindow.alpha = x, 0f, syncFadeDuration).SetTarget(this);
 
 			// Buttons are hidden only after the scrim fade ends. SetupButtons turns on just the
 			// ones it needs, so this reset keeps old buttons from showing in the next dialog.
-			DOTween.To (() => scrim.alpha, x => scrim.alpha = x, 0f, syncFadeDuration).OnComplete (delegate() {
+			DOTween.To (() => scrim.alpha, x => scrim.alpha = x, 0f, syncFadeDuration).SetTarget(this).OnComplete (delegate() {
 
 				if ( button1.activeSelf ) {
 					button1.SetActive(false);

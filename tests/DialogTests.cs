@@ -47,7 +47,10 @@ public class DialogTests
 			game.Do("wait 0.5");
 			Assert.True(On("ProgressBar"));
 			Assert.Equal(0f, sync.progressBar.fillAmount);
+			sync.ToggleWindow(false);
 			sync.ToggleWindow(true, "two", false, "downloadContent", () => second++, () => second += 10);
+			game.Do("wait 0.5");
+			Assert.True(gamestate.Instance.modalOpen && sync.syncWindow.alpha == 1f);
 			game.Do("click ConfirmButton", "wait 0.5");
 			Assert.Equal(0, first);
 			Assert.Equal(10, second);

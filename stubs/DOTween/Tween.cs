@@ -133,6 +133,12 @@ namespace DG.Tweening
 			return t;
 		}
 
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			if (t != null) t.target = target as UnityEngine.Object;
+			return t;
+		}
+
 		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
 		{
 			if (t != null) t.onStart = action;
