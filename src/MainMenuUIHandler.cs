@@ -88,6 +88,19 @@ public class MainMenuUIHandler : MonoBehaviour
     //OnTouchUp method handling the event when finger leaves the screen
     public void On_TouchUp(Gesture gesture)
     {	
+		// Animation: any release of a grown button scales it back, also when the tap is cancelled.
+		if (gesture.pickedObject == this.gameObject)
+		{
+			switch(this.transform.gameObject.name)
+			{
+				case "BackButton":
+                case "ArrowLeft":
+                case "ArrowRight":
+                    gesture.pickedObject.transform.DOScale(1.0f, scaleDuration);                    
+                    break;
+			}
+		}
+		
 		// Same guard as touch down, so no tap goes through while a modal or the pulldown menu is
 		// open.
 		if (gamestate.Instance.modalOpen || mainMenuNavigation.scriptPulldownMenu.isPulldownOpen)
@@ -165,16 +178,6 @@ public class MainMenuUIHandler : MonoBehaviour
                     mainMenuNavigation.InfoClicked();
                     break;
             }
-			
-			// Animation
-			switch(this.transform.gameObject.name)
-			{
-				case "BackButton":
-                case "ArrowLeft":
-                case "ArrowRight":
-                    gesture.pickedObject.transform.DOScale(1.0f, scaleDuration);                    
-                    break;
-			}
 			
         }
     }

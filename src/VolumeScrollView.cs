@@ -17,7 +17,7 @@ public class volumeScrollView : MonoBehaviour {
             vScroll.transform.parent = this.transform;
         }
 
-        transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(200 * volumeCount, transform.GetComponent<RectTransform>().position.y);
+        transform.GetComponent<RectTransform>().anchoredPosition = new Vector2(200 * volumeCount, transform.GetComponent<RectTransform>().anchoredPosition.y);
     }
 
     void Update()
