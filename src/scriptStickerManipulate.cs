@@ -152,8 +152,8 @@ public class scriptStickerManipulate : MonoBehaviour
 			}
 
 			// A touched sticker not already on top is brought to the top after the others are
-			// cycled down.
-			if(gamestate.Instance.selectedMode == "BuildAScene" && thisSprite.SortingOrder != contentFlowManager.bsActiveStickerCount)
+			// cycled down; a tray sticker that has just spawned its copy is left as it is.
+			else if(gamestate.Instance.selectedMode == "BuildAScene" && thisSprite.SortingOrder != contentFlowManager.bsActiveStickerCount)
 			{
 				contentFlowManager.CycleBSStickerOrders();
 				thisSprite.SortingOrder = contentFlowManager.bsActiveStickerCount;

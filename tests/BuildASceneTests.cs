@@ -106,6 +106,8 @@ public class BuildASceneTests
 		{
 			game.Do("drag BSSheep 1 2", "drag BSCow 3 2", "wait 0.1");
 			Assert.True(game.Get<MeshRenderer>("StickerStage/BSCowSticker(Clone)").sortingOrder > game.Get<MeshRenderer>("StickerStage/BSSheepSticker(Clone)").sortingOrder);
+			Assert.Equal(2, game.Get<MeshRenderer>("StickerStage/BSCowSticker(Clone)").sortingOrder);
+			Assert.Equal(0, game.Get<MeshRenderer>("BSStickerPage/Volume1BuildAScene@2x(Clone)/BSCowSticker").sortingOrder);
 		}
 	}
 }
