@@ -56,8 +56,8 @@ public class TileEvent : MonoBehaviour
             selected = false;
             bingoBehavior.selectedCells [rowNum - 1, colNum - 1] = 0;
         }else{
-            // Each tile has at most one marker. It is created on the first mark and parented to
-            // the board.
+            // Each tile has at most one marker, besides one still shrinking away. It is created on
+            // each mark and parented to the board.
             if (cheerio == null) {
                 cheerio = Instantiate (bingoBehavior.cheerio, this.transform.position, Quaternion.identity) as GameObject;
                 cheerio.transform.SetParent (bingoBehavior.gameObject.transform);
@@ -72,14 +72,16 @@ public class TileEvent : MonoBehaviour
     public void AnimateDestroyCheerio()
     {
         if (cheerio != null) {
-            // The marker is destroyed after its 0.5 second shrink, after which the reference
-            // compares equal to null for the next mark.
-            cheerio.transform.DOScale (0, 0.5f).SetEase (Ease.InBack).OnComplete (() => DestroyCheerio ());
+            // The marker is destroyed after its 0.5 second shrink. The reference is dropped at
+            // once, so a mark during the shrink makes a new marker.
+            GameObject shrinking = cheerio;
+            cheerio = null;
+            shrinking.transform.DOScale (0, 0.5f).SetEase (Ease.InBack).OnComplete (() => DestroyCheerio (shrinking));
         }
     }
 
-    void DestroyCheerio()
+    void DestroyCheerio(GameObject shrinking)
     {
-        Destroy (cheerio);
+        Destroy (shrinking);
     }
 }
