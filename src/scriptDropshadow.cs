@@ -17,7 +17,7 @@ public class scriptDropShadow : MonoBehaviour
         
         duplicateGO.AddComponent<tk2dSprite>();
         
-        duplicateGO.transform.parent = mySprite.transform;
+        duplicateGO.transform.parent = transform;
         
         if(mySprite != null)
         {
@@ -27,8 +27,8 @@ public class scriptDropShadow : MonoBehaviour
     }
     void Taco()
     {
-        duplicateGO.transform.position = new Vector2(-4.090578f, -0.2104099f); 
-        duplicateGO.GetComponent<tk2dSprite>().SetSprite(mySprite.spriteId);
+        duplicateGO.transform.localPosition = Vector3.zero; 
+        duplicateGO.GetComponent<tk2dSprite>().SetSprite(mySprite.Collection, mySprite.spriteId);
         duplicateGO.GetComponent<tk2dSprite>().GetComponent<Renderer>().sortingLayerName = "Stickers";
 
     }

@@ -76,6 +76,7 @@ public class BehaviourTests
 			Transform tree = GameObject.Find("Page1/TreeSticker").transform;
 			Transform shadow = tree.GetChild(1);
 			Assert.Equal(2, shadow.GetComponent<tk2dSprite>().spriteId);
+			Assert.Equal(tree.position, shadow.position);
 			Assert.Equal("Stickers", shadow.GetComponent<MeshRenderer>().sortingLayerName);
 		}
 	}

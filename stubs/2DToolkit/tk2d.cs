@@ -1,4 +1,4 @@
-// Stand-in for 2D Toolkit (plug-in not available here): camera zoom and size, sprite id, colour and sorting order, platform.
+// Stand-in for 2D Toolkit (plug-in not available here): camera zoom and size, sprite collection and id, colour and sorting order, platform.
 using UnityEngine;
 
 /// <summary>The sprite collection platform ("1x", "2x", "4x") chosen at start-up.</summary>
@@ -34,14 +34,21 @@ public class tk2dCamera : MonoBehaviour
 	}
 }
 
+/// <summary>A sprite collection: the sprites a sprite id picks from.</summary>
+public class tk2dSpriteCollectionData
+{
+}
+
 [RequireComponent(typeof(MeshRenderer))]
 public class tk2dSprite : MonoBehaviour
 {
 	public int spriteId;
 	public Color color = new Color(1f, 1f, 1f, 1f);
+	public tk2dSpriteCollectionData Collection;
 
-	public void SetSprite(int newSpriteId)
+	public void SetSprite(tk2dSpriteCollectionData newCollection, int newSpriteId)
 	{
+		Collection = newCollection;
 		spriteId = newSpriteId;
 	}
 
