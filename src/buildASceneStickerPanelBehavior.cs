@@ -59,10 +59,11 @@ public class buildASceneStickerPanelBehavior : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A tap while the panel is moving starts a new tween toward the other end. isMoving is set for
-	/// other scripts to read; it is not checked here.
+	/// A tap while the panel is moving stops that slide and starts a new tween toward the other end.
+	/// isMoving is set for other scripts to read; it is not checked here.
 	/// </summary>
 	public void ToggleStickerPanel () {
+		DOTween.Kill( stickerPanel );
 		isMoving = true;
 		if (isOpen) {
 			isOpen = false;
