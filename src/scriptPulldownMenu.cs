@@ -83,7 +83,7 @@ public class scriptPulldownMenu : MonoBehaviour {
 		if(enabled)
 		{
 			// Passing true slides the menu to y 250 to hide it; false returns it to the closed
-			// position. Either way the state becomes closed.
+			// position. Either way the state becomes closed and the clickback scrim goes.
 			menuRectTrans.DOAnchorPos(new Vector2(menuRectTrans.anchoredPosition.x, 250), 1.0f, false);
 			isPulldownOpen = false;
 			menuState = "closed";
@@ -94,6 +94,7 @@ public class scriptPulldownMenu : MonoBehaviour {
 			isPulldownOpen = false;
 			menuState = "closed";
 		}
+		clickbackScrim.SetActive(false);
 	}
 	private void AllowTouch()
 	{

@@ -38,8 +38,9 @@ public class BingoTests
 			game.Do("tap R2C2", "tap R2C2", "tap R2C2", "wait 0.6");
 			Assert.Single(Cheerios());
 			game.Do("tap R2C2", "wait 0.6");
-			game.Do("tap R1C1", "tap R1C2", "tap R1C3", "tap R1C4", "tap R1C5", "tap R2C1", "wait 6");
+			game.Do("click PulldownButton", "wait 1", "tap R1C1", "tap R1C2", "tap R1C3", "tap R1C4", "tap R1C5", "tap R2C1", "wait 6");
 			Assert.Equal(0, bingo.selectedCells[1, 0]);
+			Assert.Null(GameObject.Find("ClickbackScrim"));	// the win hides the open pulldown and its scrim
 			for (int i = 0; i < 5; i++)
 			{
 				Assert.Equal(At("R1C" + (i + 1)), bingo.winTiles[i].transform.position);
