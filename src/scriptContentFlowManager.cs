@@ -377,7 +377,7 @@ public class scriptContentFlowManager : MonoBehaviour
 		}
 		else if( xPos - speechBoxWidth < cameraRect.xMin )
 		{
-			xPos								+= ( xPos + speechBoxWidth ) - cameraRect.xMin + 0.1f;
+			xPos								+= cameraRect.xMin - ( xPos - speechBoxWidth ) + 0.1f;
 		}
 		
 		// A non-zero manual position, taken from the optional dialogPosition, overrides the
