@@ -95,7 +95,7 @@ public partial class scriptPageDrag : MonoBehaviour {
 		{
 			// A drag that begins over a Unity UI element is marked as a UI selection instead of
 			// starting the page drag.
-			if(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
+			if(UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject() || UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject(gesture.fingerIndex))
 			{
 				selectedUI = true;
 			}

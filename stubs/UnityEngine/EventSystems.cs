@@ -19,5 +19,7 @@ namespace UnityEngine.EventSystems
 		void OnDisable() { if (enabledOne == this) enabledOne = null; }
 
 		public bool IsPointerOverGameObject() { return Engine.pointerOverUI; }
+		/// The host has one pointer, the mouse and the finger alike, so any pointer id gives its answer.
+		public bool IsPointerOverGameObject(int pointerId) { return Engine.pointerOverUI; }
 	}
 }
