@@ -203,11 +203,12 @@ public class scriptContentFlowManager : MonoBehaviour
 		volumeManifestJSON						= JSON.Parse(volumeManifestFile.ToString());
 		
 		
+		currentMusicTrack						= 1;
 		LoadPage();
 		
 		
 		
-		PlayMusic( 1 );
+		PlayMusic( currentMusicTrack );
 	}
 	
 	
