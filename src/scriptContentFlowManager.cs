@@ -454,14 +454,15 @@ public class scriptContentFlowManager : MonoBehaviour
 		AudioClip narClip										= null;
 		
 		// The previous clips' audio data is released before new ones load, so loaded narration
-		// does not pile up from page to page.
-		if( narrativeAudioSource.clip != null )
+		// does not pile up from page to page. A clip still playing keeps its data for its
+		// fade-out below and is released on a later page.
+		if( narrativeAudioSource.clip != null && !narrativeAudioSource.isPlaying )
 		{
 			narrativeAudioSource.clip.UnloadAudioData();
 		}
 		
 		
-		if( narrativeAudioSourceTwo.clip != null )
+		if( narrativeAudioSourceTwo.clip != null && !narrativeAudioSourceTwo.isPlaying )
 		{
 			narrativeAudioSourceTwo.clip.UnloadAudioData();
 		}
