@@ -540,9 +540,6 @@ public class scriptContentFlowManager : MonoBehaviour
 	{
 		AudioClip musicClip						= null;
 		
-		if( musicSource.clip != null )
-			musicSource.clip.UnloadAudioData();
-		
 		
 		if( gamestate.Instance.volumeNumber == 1 )
 		{
@@ -557,10 +554,13 @@ public class scriptContentFlowManager : MonoBehaviour
 		}
 		
 		
-		// The old track fades out over 1 second before the clip is swapped. The new track then
-		// fades up to the music volume over another second.
+		// The old track fades out over 1 second before its audio data is released and the clip is
+		// swapped. The new track then fades up to the music volume over another second.
 		musicSource.DOFade( 0, 1f ).OnComplete( ()=> 
 		{
+			if( musicSource.clip != null )
+				musicSource.clip.UnloadAudioData();
+			
 			musicSource.clip					= musicClip;
 			musicSource.Play();
 			
