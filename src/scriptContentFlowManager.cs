@@ -240,6 +240,9 @@ public class scriptContentFlowManager : MonoBehaviour
 			narrativeText.text					= narrativeText.text.Substring( 1, narrativeText.text.Length - 2 );
 				
 			prevPageNumber						= pageNumber;
+			// The speech box is built anew for the next tap, even on the last object tapped, as its
+			// line and place belong to the page.
+			lastSelectedTransform				= null;
 			
 			PositionStickers();
 			

@@ -68,8 +68,8 @@ public class StickerTests
 			Assert.Equal(0.01, Bubble().localScale.x, 3);
 			game.Do("drag CameraDrag -3 0", "wait 1", "tap Page2/CowSticker/Cow", "wait 1");
 			Assert.Equal("Hello, Sheep!", Line());
-			// from page 2 of story 3, page 1's duck sits at the screen's left edge: its box is shifted just inside
-			game.Do("click ExitButton", "wait 3", "tap StoryButton3", "wait 3", "drag CameraDrag -3 0", "wait 1", "tap Page1/DuckSticker/Duck", "wait 1");
+			// from page 2 of story 3, page 1's duck sits at the screen's left edge: its box is shifted just inside, with page 2's line
+			game.Do("click ExitButton", "wait 3", "tap StoryButton3", "wait 3", "tap Page1/DuckSticker/Duck", "wait 1", "drag CameraDrag -3 0", "wait 1", "tap Page1/DuckSticker/Duck", "wait 1");
 			Assert.Equal("The pond!", Line());
 			Assert.Equal(Camera.main.ScreenToWorldPoint(Vector3.zero).x + 1.6, Bubble().position.x, 2);
 		}
