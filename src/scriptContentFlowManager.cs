@@ -517,6 +517,10 @@ public class scriptContentFlowManager : MonoBehaviour
 	
 	private void FadeNarrative( AudioSource thisAudioSource, string fadeDirection )
 	{
+		// A fade still running on this source from a quicker page turn is dropped first, so its
+		// fade-out cannot silence or stop the clip the source plays now.
+		DOTween.Kill( thisAudioSource );
+		
 		if( fadeDirection == "out" )
 		{
 			// The fade starts from the narrative volume, and the source is stopped once it reaches
