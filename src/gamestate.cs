@@ -262,7 +262,7 @@ public class gamestate : MonoBehaviour {
 			case BestHTTP.HTTPRequestStates.Finished:
 			if (response.IsSuccess) {
 				Debug.Log("Request Finished Successfully! Data : " + response.DataAsText);
-				withJsonFile = JSON.Parse (response.DataAsText) != null;
+				withJsonFile = (configNode = JSON.Parse (response.DataAsText)) != null;
 			} else {
 				Debug.LogWarning(string.Format("Request Finished Successfully, but the server sent an error. Status Code: {0}-{1} Message: {2}",
 					response.StatusCode,
@@ -295,8 +295,6 @@ public class gamestate : MonoBehaviour {
 		}
 
 		if ( withJsonFile ) {
-			configNode = JSON.Parse (response.DataAsText);
-
 			// If parsing fails, the value becomes 0, which takes the defaults below.
 			Int32.TryParse(configNode["version"], out configVersion);
 			float.TryParse( configNode["goalProgress"], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out goalProgress );
