@@ -42,19 +42,19 @@ public class CheerioBehavior : MonoBehaviour {
         float randomX = Random.Range(-1f, 1f);
         float randomY = Random.Range(-1f, 1f);
         
-        Vector3 basePosition = new Vector3(randomX, randomY, 0f);
+        Vector3 driftOffset = new Vector3(randomX, randomY, 0f);
         // Normalised so the drift has the same length in every direction. A zero vector gives no
         // drift.
-        basePosition = basePosition.normalized;
+        driftOffset = driftOffset.normalized;
 
-        basePosition *= shakeLength;
+        driftOffset *= shakeLength;
         
         var cheerioSequence = DOTween.Sequence();
             
         cheerioSequence.Append(transform.DOScale(scaleMax, scaleUpDuration).SetEase(scaleOutEase));
         cheerioSequence.Append(transform.DOScale(naturalScale, scaleDownDuration));
         // Join runs the drift alongside the shrink rather than after it.
-        cheerioSequence.Join(transform.DOMove(transform.position + basePosition, shakePositionDuration).SetEase(shakeEase));
+        cheerioSequence.Join(transform.DOMove(transform.position + driftOffset, shakePositionDuration).SetEase(shakeEase));
 
         cheerioSequence.Play();
     }

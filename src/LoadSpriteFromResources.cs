@@ -5,25 +5,25 @@ public class LoadSpriteFromResources : MonoBehaviour {
 
     public string resourceName;
 
-    private Image sr;
+    private Image image;
 	
 	void Awake ()
     {
         
         // Awake runs before the first OnEnable, so the Image is cached in time.
-        sr = gameObject.GetComponent<Image>();
+        image = gameObject.GetComponent<Image>();
     }
 
     void OnEnable ()
     {
-        sr.sprite = Resources.Load(resourceName, typeof(Sprite)) as Sprite;
+        image.sprite = Resources.Load(resourceName, typeof(Sprite)) as Sprite;
     }
 
     void OnDisable ()
     {
-        Sprite loadedSprite = sr.sprite;
+        Sprite loadedSprite = image.sprite;
         // Detaches the sprite before unloading it so the Image never holds an unloaded sprite.
-        sr.sprite = null;
+        image.sprite = null;
         Resources.UnloadAsset(loadedSprite);
     }
 }

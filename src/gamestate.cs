@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using CustomNode = SimpleJSON.JSONNode;
 using SimpleJSON;
 using UnityEngine.UI;
 using System;
@@ -60,7 +59,7 @@ public class gamestate : MonoBehaviour {
 	/// </summary>
 	public bool[]					installedVolumes;
 
-	CustomNode 						configNode;
+	JSONNode 						configNode;
 	int 							runCount;
 	bool 							showRatePopup;
 
@@ -222,8 +221,8 @@ public class gamestate : MonoBehaviour {
 		if ( ES2.Exists ("firstRun") ) {
 		} else {
 			ES2.Save( true, "firstRun");
-			string taco = LocalizationManager.GetTermTranslation ("support_first_launch");
-			syncCanvas.ToggleWindow ( true, taco, false, "standardInform", delegate() {
+			string welcomeMessage = LocalizationManager.GetTermTranslation ("support_first_launch");
+			syncCanvas.ToggleWindow ( true, welcomeMessage, false, "standardInform", delegate() {
 				syncCanvas.ToggleWindow( false );
 			});
 		}

@@ -605,10 +605,10 @@ public class scriptContentFlowManager : MonoBehaviour
 		}
 		else
 		{
-			string thisAssetBundle				= string.Format( "V{0}AnimalSfx.assetBundle", gamestate.Instance.volumeNumber );
+			string animalBundleName			= string.Format( "V{0}AnimalSfx.assetBundle", gamestate.Instance.volumeNumber );
 			string thisAssetName				= stickerName + sfxNumber;
 			
-			audioClip							= DownloadManager.Instance.GetWWW( thisAssetBundle ).assetBundle.LoadAsset( thisAssetName ) as AudioClip;
+			audioClip							= DownloadManager.Instance.GetWWW( animalBundleName ).assetBundle.LoadAsset( thisAssetName ) as AudioClip;
 			
 			if( audioClip == null )
 			{
@@ -735,17 +735,17 @@ public class scriptContentFlowManager : MonoBehaviour
 			}
 			
 			// Now re-position all layout
-			float stickerTrayWidthSoFar					= 0;
+			float stickerSlotWidth					= 0;
 			var parentPosition							= Vector3.zero;
 			
 			// The slot width divides the tray by every child, including the Background and empty
 			// children, so there is always a spare slot. With 5.7 width and 6 children, each slot
 			// is 0.95.
-			stickerTrayWidthSoFar						= stickerTrayWidth / volumeContainer.pageContainers[pageNumber-1].transform.childCount;
+			stickerSlotWidth						= stickerTrayWidth / volumeContainer.pageContainers[pageNumber-1].transform.childCount;
 			
 			parentPosition								= stickerTray.TransformPoint(Vector3.zero);
 			
-			stickerX									= parentPosition.x + stickerTrayWidthSoFar;
+			stickerX									= parentPosition.x + stickerSlotWidth;
 			
 			foreach( Transform thisChild in volumeContainer.pageContainers[pageNumber-1].transform )
 			{
@@ -755,7 +755,7 @@ public class scriptContentFlowManager : MonoBehaviour
 					
 					currentScript.MoveToPosition( new Vector3( stickerX, stickerTray.TransformPoint(Vector3.zero).y, currentScript.myParent.position.z ), true, Ease.OutExpo );
 					
-					stickerX								+= stickerTrayWidthSoFar;
+					stickerX								+= stickerSlotWidth;
 				}
 			}
 			

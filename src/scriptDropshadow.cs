@@ -21,11 +21,11 @@ public class scriptDropShadow : MonoBehaviour
         
         if(mySprite != null)
         {
-            Taco();
+            CopySprite();
         }
 
     }
-    void Taco()
+    void CopySprite()
     {
         duplicateGO.transform.localPosition = Vector3.zero; 
         duplicateGO.GetComponent<tk2dSprite>().SetSprite(mySprite.Collection, mySprite.spriteId);

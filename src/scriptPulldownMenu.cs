@@ -78,9 +78,9 @@ public class scriptPulldownMenu : MonoBehaviour {
 		}
 	}
 
-	public void HideMenu(bool enabled)
+	public void HideMenu(bool hide)
 	{
-		if(enabled)
+		if(hide)
 		{
 			// Passing true slides the menu to y 250 to hide it; false returns it to the closed
 			// position. Either way the state becomes closed and the clickback scrim goes.
