@@ -13,7 +13,7 @@ public class volumeScrollView : MonoBehaviour {
 
         for (int i = 0; i < volumeCount; i++ )
         {
-            GameObject vScroll = Instantiate(volumeScroll) as GameObject;
+            GameObject vScroll = Instantiate(volumeScroll);
             vScroll.transform.parent = this.transform;
         }
 

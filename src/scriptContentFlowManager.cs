@@ -164,11 +164,11 @@ public class scriptContentFlowManager : MonoBehaviour
 	public void LoadVolume()
 	{
 		// Load DB info
-		currentVolumeNarrativeDB				= ((scriptVolumeContainer)volumeContainer.GetComponent<scriptVolumeContainer>()).volumeNarrative;
+		currentVolumeNarrativeDB				= volumeContainer.volumeNarrative;
 		
 		narrativeJSON							= JSON.Parse(currentVolumeNarrativeDB.ToString());
 		
-		currentVolumeDialogueDB					= ((scriptVolumeContainer)volumeContainer.GetComponent<scriptVolumeContainer>()).volumeDialogue;
+		currentVolumeDialogueDB					= volumeContainer.volumeDialogue;
 		
 		dialogueJSON							= JSON.Parse(currentVolumeDialogueDB.ToString());
 		

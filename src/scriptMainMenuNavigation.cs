@@ -668,7 +668,7 @@ public enum MENU_STATE {TITLE, VOLUME_SELECT, PLAY_SELECT, STORY_SELECT, IN_STOR
         WWW www = DownloadManager.Instance.GetWWW(contentURL);
         AssetBundle bundle =  www.assetBundle;
         GameObject prefabObject = bundle.LoadAsset<GameObject>(storyName);
-        storyContainer = Instantiate(prefabObject, (Vector3)storySpawnPos, Quaternion.identity) as GameObject; 
+        storyContainer = Instantiate(prefabObject, storySpawnPos, Quaternion.identity) as GameObject; 
         LoadStoryFooter();
 
         contentFlowManager.volumeContainer = storyContainer.GetComponent<scriptVolumeContainer>();

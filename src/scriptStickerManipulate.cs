@@ -62,7 +62,7 @@ public class scriptStickerManipulate : MonoBehaviour
 	{	
 		contentFlowManager = GameObject.FindGameObjectWithTag("ContentFlowManager").GetComponent<scriptContentFlowManager>();
 
-		dragMaxRadius = 0.5f;
+		dragMaxRadius = gamestate.STICKER_MAX_DRAG_RADIUS;
 
 
 
